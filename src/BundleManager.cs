@@ -15,7 +15,10 @@ public class BundleManager : MonoBehaviour {
     /// </summary>
     private static Dictionary<string, AssetBundle> bundles;
     private static Dictionary<string, string> assetBundleManifest;
-    private static string baseBundleUrl = "https://www.bundle-host.example/Granular/AssetBundles";
+    /// <summary>
+    /// The bundle host's address, a setting that the start points at another host.
+    /// </summary>
+    public static string baseBundleUrl = "https://www.bundle-host.example/Granular/AssetBundles";
 
     /// <summary>
     /// On initialization.
