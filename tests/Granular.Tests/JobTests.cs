@@ -92,10 +92,7 @@ public class JobTests
 
 		Run("click Select", "choose Browse", "click btnBrowse");
 		Assert.Equal("/", Label("PathLabel").text);
-		foreach (string part in folder.Split('/').Skip(1))
-		{
-			Run("click " + part + "/");
-		}
+		Run(folder.Split('/').Skip(1).Select(part => "click " + part + "/").ToArray());
 		Assert.Equal(folder, Label("PathLabel").text);
 		Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<Button>(), button => button.name == "notes.txt");
 		Run("click picked.wav", "click Open");
@@ -103,11 +100,15 @@ public class JobTests
 		Assert.Equal(picked, Global.FILENAME);
 		Assert.Null(Find<SfbWindow>());
 
-		Run("click btnBrowse", "click Up", "click tmp/", "click Cancel");
-		Assert.Equal(picked, Global.FILENAME);
+		Run("click btnBrowse");
+		Run(folder.Split('/').Skip(1).Select(part => "click " + part + "/").ToArray());
+		Run("click Up");
+		Assert.Equal(Path.GetDirectoryName(folder), Label("PathLabel").text);
+		Run("click browse/", "click other.wav", "click Cancel");
 		Run("click btnBrowse", "wait 1", "click Overlay");
 		Assert.Null(Find<SfbWindow>());
 		Assert.Equal(picked, Label("lblSelectedFile").text);
+		Assert.Equal(picked, Global.FILENAME);
 	}
 
 	[Fact]
