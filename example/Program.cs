@@ -115,13 +115,15 @@ public static class Program
 	static void Click(string name)
 	{
 		Button button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name);
-		IPointerClickHandler handler = Object.FindObjectsOfType<MonoBehaviour>().OfType<IPointerClickHandler>()
-			.FirstOrDefault(h => ((Component)h).name == name);
 		if (button != null)
 		{
 			button.onClick.Invoke();
+			return;
 		}
-		else if (handler != null)
+
+		IPointerClickHandler handler = Object.FindObjectsOfType<MonoBehaviour>().OfType<IPointerClickHandler>()
+			.FirstOrDefault(h => ((Component)h).name == name);
+		if (handler != null)
 		{
 			handler.OnPointerClick(new PointerEventData());
 		}
