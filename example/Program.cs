@@ -59,7 +59,7 @@ public static class Program
 				Click(rest);
 				break;
 			case "choose":
-				Dropdown dropdown = Object.FindObjectsOfType<Dropdown>().FirstOrDefault(d => d.options.Any(o => o.text == rest));
+				Dropdown dropdown = Object.FindObjectsOfType<Dropdown>().FirstOrDefault(d => d.options.Exists(o => o.text == rest));
 				if (dropdown != null)
 				{
 					dropdown.value = dropdown.options.FindIndex(o => o.text == rest);
@@ -71,14 +71,15 @@ public static class Program
 				break;
 			case "scroll":
 				int cut = rest.LastIndexOf(' ');
-				Scrollbar scrollbar = Object.FindObjectsOfType<Scrollbar>().FirstOrDefault(s => s.name == rest.Substring(0, cut));
+				string name = rest.Substring(0, cut);
+				Scrollbar scrollbar = Object.FindObjectsOfType<Scrollbar>().FirstOrDefault(s => s.name == name);
 				if (scrollbar != null)
 				{
 					scrollbar.value = Number(rest.Substring(cut + 1));
 				}
 				else
 				{
-					Console.WriteLine("No scrollbar is named " + rest.Substring(0, cut));
+					Console.WriteLine("No scrollbar is named " + name);
 				}
 				break;
 			case "touch":

@@ -93,9 +93,7 @@ namespace UnityEngine
 							{
 								data[i] = DecodeSample(bytes, pos + i * width, width, format == 3);
 							}
-							AudioClip clip = Create(name, data.Length / channels, channels, rate, false);
-							clip.SetData(data, 0);
-							return clip;
+							return new AudioClip { name = name, channels = channels, frequency = rate, data = data };
 						}
 						pos += size + (size & 1);
 					}
