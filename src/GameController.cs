@@ -89,8 +89,8 @@ public class GameController : MonoBehaviour
 				System.IO.Directory.CreateDirectory(path);
 			}
 			
-			// Minute resolution: two renders saved in the same minute get the same name.
-			string filename = path + "/Granular_" + System.DateTime.Now.ToString ("yyyy-MM-dd_HH-mm") + ".wav";
+			// Second resolution: two renders saved in the same second get the same name.
+			string filename = path + "/Granular_" + System.DateTime.Now.ToString ("yyyy-MM-dd_HH-mm-ss") + ".wav";
 			
 			// Rendering is switched off before Save so the file is written after capture has
 			// stopped.

@@ -99,16 +99,16 @@ public class Sampler : MonoBehaviour
 
             for (int i = 0; i < outputLengthInSamples; i++)
             {
-                // The step is taken before the read, so output i comes from start + round((i+1) *
-                // rate). At rate 2 that is start+2, start+4 and so on.
-                sourceIndex += rate;
+                // The read comes before the step, so output i comes from start + round(i * rate). At
+                // rate 2 that is start, start+2 and so on.
                 int indexOffset = Mathf.RoundToInt(sourceIndex);
+                sourceIndex += rate;
                 int index = startInSamples + indexOffset;
                 if(index >= data.Length)
                 {
                     Debug.LogError("GetSamples(" + startInSamples + ", " + outputLengthInSamples + ", " + rate + ")");
                     Debug.LogError("this.data.Length = " + data.Length + "  sourceIndex = " + index);
-                    // The last step can land one past the end, so it is held at the final sample.
+                    // A rounded step past the end is held at the final sample.
                     index = data.Length - 1;
                 }
                 result[i] = data[index];
@@ -187,8 +187,8 @@ public class Sampler : MonoBehaviour
 
         audioClip = www.GetAudioClip(false);
 
-        // Keeps yielding on the request until the clip reports Loaded.
-        while (audioClip.loadState != AudioDataLoadState.Loaded)
+        // Keeps yielding on the request until the clip reports Loaded or Failed.
+        while (audioClip.loadState != AudioDataLoadState.Loaded && audioClip.loadState != AudioDataLoadState.Failed)
         {
             yield return www;
         }

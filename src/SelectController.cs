@@ -24,11 +24,11 @@ public class SelectController : MonoBehaviour {
 
     void Start()
     {
-        // Without presets this screen returns to the menu. LoadScene takes effect after this
-        // frame, so the rest of Start still runs.
+        // Without presets this screen returns to the menu, and the rest of Start is skipped.
         if(Global.DefaultSounds == null)
         {
             GoToMenu();
+            return;
         }
 
         SetupFileBrowser();

@@ -130,6 +130,15 @@ public class JobTests
 		probe.Samples.Clear();
 		Run("touch 0.1 0.9", "wait 10");
 		Assert.True(probe.Samples.Max(Mathf.Abs) > 0.3f && quiet < 0.1f, "quiet " + quiet + ", touched " + probe.Samples.Max(Mathf.Abs));
+
+		string broken = Path.Combine(Application.persistentDataPath, "broken.wav");
+		File.WriteAllText(broken, "not a sound");
+		TextWriter console = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		Run("escape", "choose User Folder", ScrollTo(Application.persistentDataPath, "broken.wav"), "click Play", "wait 2");
+		Console.SetOut(console);
+		Assert.Contains("Failed to load audio from " + broken, log.ToString());
 	}
 
 	[Fact]

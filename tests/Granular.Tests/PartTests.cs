@@ -106,8 +106,8 @@ public class PartTests
 		sampler.SetSound(ramp);
 		Assert.Equal(100, sampler.GetSamples(0, 10).Length);
 		Assert.Equal(1000, sampler.GetSamples(0, 5000).Length);
-		Assert.Equal(901f, sampler.GetSamples(950, 100)[0]);
-		Assert.Equal(new[] { 502f, 504f }, sampler.GetSamplesByPercent(0.5f, 100, 2f).Take(2));
+		Assert.Equal(900f, sampler.GetSamples(950, 100)[0]);
+		Assert.Equal(new[] { 500f, 502f }, sampler.GetSamplesByPercent(0.5f, 100, 2f).Take(2));
 	}
 
 	[Fact]
