@@ -62,11 +62,11 @@ public class AudioTexture : MonoBehaviour {
 	public Texture2D GenerateTexture(float[] data, bool apply = true) {
 		Debug.Log ("Generating texture from audio clip...");
 
-		// Callers must pass non-null data. With empty data, p is 0, every column gets amplitude 0
-		// and draws a single middle row.
-		float s = (float)data.Length; 		// All the samples
+		// Callers must pass non-null data. With empty data, samplesPerPixel is 0, every column gets
+		// amplitude 0 and draws a single middle row.
+		float sampleCount = data.Length;
 		// For example, 44100 samples on a 1000-pixel-wide screen gives 44.1 samples per column.
-		float p = s / Screen.width;			// Samples per pixel
+		float samplesPerPixel = sampleCount / Screen.width;
 
 		// Initialize texture
 		Texture2D texture2D = new Texture2D (Screen.width, Screen.height);
@@ -77,8 +77,8 @@ public class AudioTexture : MonoBehaviour {
 			float amplitude = 0.0f;
 			// Each column takes the peak absolute sample in its slice. The Length check keeps the
 			// rounded start and the last slice inside the array.
-			for (int sample = Mathf.RoundToInt(x*p); 
-				sample < (x+1)*p && sample < data.Length; 
+			for (int sample = Mathf.RoundToInt(x*samplesPerPixel); 
+				sample < (x+1)*samplesPerPixel && sample < data.Length; 
 				sample++) {
 				if (Mathf.Abs(data[sample]) > amplitude) {
 					amplitude = Mathf.Abs(data[sample]);

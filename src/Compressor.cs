@@ -75,16 +75,16 @@ public class Compressor : MonoBehaviour
 
             if (input > compressionThreshold)
             {
-                float temp = input - compressionThreshold;
+                float overshoot = input - compressionThreshold;
                 // The divisor grows with the overshoot, so the output approaches threshold + 1.
                 // Input 0.8 gives 0.5 + 0.3 / 1.8 ≈ 0.667.
-                newOut = compressionThreshold + temp / (compressionRatio + temp);
+                newOut = compressionThreshold + overshoot / (compressionRatio + overshoot);
             }
             else if (input < (-1f * compressionThreshold))
             {
-                float temp = input + compressionThreshold;
-                // Here temp is negative, so subtracting it mirrors the positive branch.
-                newOut = (-1f * compressionThreshold) + temp / (compressionRatio - temp);
+                float overshoot = input + compressionThreshold;
+                // Here overshoot is negative, so subtracting it mirrors the positive branch.
+                newOut = (-1f * compressionThreshold) + overshoot / (compressionRatio - overshoot);
             }
 
             return newOut;
@@ -100,15 +100,15 @@ public class Compressor : MonoBehaviour
 
             if (input > compressionThreshold)
             {
-                float temp = input - compressionThreshold;
+                float overshoot = input - compressionThreshold;
                 // Ratio is ignored here. Input 0.8 gives 0.5 + 0.09 = 0.59, and overshoots above 1
                 // grow rather than shrink.
-                newOut = compressionThreshold + temp * temp;
+                newOut = compressionThreshold + overshoot * overshoot;
             }
             else if (input < (-1f * compressionThreshold))
             {
-                float temp = input + compressionThreshold;
-                newOut = (-1f * compressionThreshold) - temp * temp;
+                float overshoot = input + compressionThreshold;
+                newOut = (-1f * compressionThreshold) - overshoot * overshoot;
             }
 
             return newOut;

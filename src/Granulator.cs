@@ -225,29 +225,29 @@ public class Granulator : MonoBehaviour
 	private float compress(float input, float compressionThreshold, float compressionAmount) 
 	{
 
-		float multiplyPart = input;
+		float newOut = input;
 
 		//create a limited output based on compressionThreshold (0 to 1 float)
 		if (input > compressionThreshold) {
 			// Above the threshold the excess is divided, e.g. threshold 0.4, amount 2: 1.0 becomes
 			// 0.7.
-			multiplyPart = compressionThreshold + (input - compressionThreshold) / compressionAmount;
+			newOut = compressionThreshold + (input - compressionThreshold) / compressionAmount;
 		} else if (input < -1f * compressionThreshold) {
-			multiplyPart = -1f * compressionThreshold + (input + compressionThreshold) / compressionAmount;
+			newOut = -1f * compressionThreshold + (input + compressionThreshold) / compressionAmount;
 		} 
 
-		return multiplyPart;
+		return newOut;
 	}
 
 	private void InitializeSineBuffer()
 	{
 		// One full sine cycle over 44100 entries.
 		sineBuffer = new float[44100];
-		float divisor = 2 * (float)Math.PI / 44100f;
+		float radiansPerEntry = 2 * (float)Math.PI / 44100f;
 
 		for(int i = 0; i < 44100; i++)
 		{
-			sineBuffer[i] = (float)Mathf.Sin(i * divisor);
+			sineBuffer[i] = (float)Mathf.Sin(i * radiansPerEntry);
 		}
 
 		sineIndex = 0f;

@@ -77,7 +77,7 @@ public class SelectController : MonoBehaviour {
     {
         // Bundle contents are re-read on every call.
         bundleFiles = BundleManager.GetAllBundledFiles();
-        int sceneSize = 0;
+        int fileCount = 0;
 
         // Matches the dropdown's visible caption, so renaming an option breaks selection. A
         // caption matching no case leaves the previous source in place.
@@ -85,15 +85,15 @@ public class SelectController : MonoBehaviour {
         {
             case "Preset":
                 Global.SELECTED_SOURCE = Global.FileSource.PRESET;
-                sceneSize = Global.DefaultSounds.Length;
+                fileCount = Global.DefaultSounds.Length;
                 break;
             case "Bundle":
                 Global.SELECTED_SOURCE = Global.FileSource.BUNDLE;
-                sceneSize = bundleFiles.Length;
+                fileCount = bundleFiles.Length;
                 break;
             case "User Folder":
                 Global.SELECTED_SOURCE = Global.FileSource.USER;
-                sceneSize = userFileList.Length;
+                fileCount = userFileList.Length;
                 break;
             case "Browse":
                 Global.SELECTED_SOURCE = Global.FileSource.BROWSE;
@@ -101,18 +101,18 @@ public class SelectController : MonoBehaviour {
                 
         }
 
-        // Browse shows the button instead of the scrollbar. With sceneSize still 0, it falls
+        // Browse shows the button instead of the scrollbar. With fileCount still 0, it falls
         // through to the "No audio files found." label.
         bool visible = (Global.SELECTED_SOURCE == Global.FileSource.BROWSE);
         btnBrowse.gameObject.SetActive(visible);
         scrlSelectedFile.gameObject.SetActive(!visible);
 
-            if (sceneSize > 0)
+            if (fileCount > 0)
             {
                 // Maps scrollbar position 0..1 onto list entries. With 4 files, 0.3 gives
                 // ceil(1.2) - 1 = 1 and 1.0 gives 3. A value of 0 gives -1, which is raised to 0
                 // below.
-                int index = (int)System.Math.Ceiling(scrlSelectedFile.value * sceneSize) - 1;
+                int index = (int)System.Math.Ceiling(scrlSelectedFile.value * fileCount) - 1;
 
                 if (index < 0)
                 {
