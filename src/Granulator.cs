@@ -52,12 +52,12 @@ public class Granulator : MonoBehaviour
 				if (indexAfterDelay < FadeLengthInSamples)
 				{
 					// Fade-in ramp, e.g. fade 100: index 50 gives gain 0.5.
-					gain = (float)indexAfterDelay / (float)FadeLengthInSamples;
+					gain = (float)indexAfterDelay / FadeLengthInSamples;
 				}
 				else if (indexAfterDelay >= LengthInSamples - FadeLengthInSamples)
 				{
 					// Fade-out mirrors the fade-in, reaching 1/Fade on the last sample.
-					gain = (float)(LengthInSamples - indexAfterDelay) / (float)FadeLengthInSamples;
+					gain = (float)(LengthInSamples - indexAfterDelay) / FadeLengthInSamples;
 				}
 
 				toReturn = gain * buffer[indexAfterDelay];
@@ -139,9 +139,9 @@ public class Granulator : MonoBehaviour
 
 		// Random values are drawn once per buffer, so every grain spawned in one callback shares
 		// the same jitter and pitch step.
-		float grainInterval = 0.5f * ((float)GrainLengthInSamples * grainIntervalMultiplier);
+		float grainInterval = 0.5f * (GrainLengthInSamples * grainIntervalMultiplier);
 		float randomGrainHit = (randomNumberGenerator != null) ? grainRandomnessMultiplier * (float)randomNumberGenerator.NextDouble ()  : 0f;
-		float grainRandomOffset = (float)RandomnessInSamples * randomGrainHit;
+		float grainRandomOffset = RandomnessInSamples * randomGrainHit;
 		float randomPitchHit = randomNumberGenerator.NextDouble () < grainRandomnessMultiplier ? (float)randomNumberGenerator.NextDouble () * PitchModulation : PitchModulation * pitchMultiplier ;
 		// The extra 10 samples keep the wait above zero when interval and randomness are tiny.
 		float waitTimeInSamples = 10f + (grainInterval + grainRandomOffset);
@@ -156,9 +156,9 @@ public class Granulator : MonoBehaviour
 			{
 				float gain = 0f;
 				gain = sineBuffer[Mathf.FloorToInt (sineIndex)];
-				gain *= (pitchMultiplier) * 0.5f;
+				gain *= pitchMultiplier * 0.5f;
 				// Sine-modulated gain plus a per-channel base, e.g. stereo adds 0.5.
-				gain += (1f/ (float)channels);
+				gain += (1f/ channels);
 
 				// Size follows MOUSE_Y to the power 1.5, e.g. Y 0.5 and 16000 give 5657, plus half
 				// the random offset.
@@ -247,7 +247,7 @@ public class Granulator : MonoBehaviour
 
 		for(int i = 0; i < 44100; i++)
 		{
-			sineBuffer[i] = (float)Mathf.Sin(i * radiansPerEntry);
+			sineBuffer[i] = Mathf.Sin(i * radiansPerEntry);
 		}
 
 		sineIndex = 0f;
