@@ -38,9 +38,6 @@ public class Global
 		{
 			Debug.Log("Audio files must be in this folder " + path);
 			DirectoryInfo dirInfo = new DirectoryInfo(path);
-			// This array is replaced on the next line; only the second GetFiles result is
-			// returned.
-			fileInfo = new FileInfo[dirInfo.GetFiles().Length];
 			fileInfo = dirInfo.GetFiles();
 		}
 		
@@ -60,7 +57,6 @@ public class Global
 		
 		Debug.Log ("Attempting to attach file://" + path);
 		
-		AndroidJavaClass JavaFile = new AndroidJavaClass("java.io.File");
 		AndroidJavaObject fileJavaObj =  new AndroidJavaObject ("java.io.File", path);
 
 		AndroidJavaObject uri = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + path);

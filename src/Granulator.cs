@@ -154,8 +154,7 @@ public class Granulator : MonoBehaviour
 			// While not reached MaximumSimultaneousGrains and while currentSample is not equal or greater than grainInterval, add a new grain to the grains list
 			if (grains.Count < MaximumSimultaneousGrains && samplesSincePreviousGrainStart >= waitTimeInSamples)
 			{
-				float gain = 0f;
-				gain = sineBuffer[Mathf.FloorToInt (sineIndex)];
+				float gain = sineBuffer[Mathf.FloorToInt (sineIndex)];
 				gain *= pitchMultiplier * 0.5f;
 				// Sine-modulated gain plus a per-channel base, e.g. stereo adds 0.5.
 				gain += (1f/ channels);
