@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Controls AudioTexture generation, background image, granulator mouse location, rendering, and other actions in the main Action_01 scene.
+/// Controls AudioTexture generation, background image, granulator mouse location, rendering, and other actions in the main Play_01 scene.
 /// </summary>
 public class GameController : MonoBehaviour
 {
@@ -82,7 +82,7 @@ public class GameController : MonoBehaviour
 	{
 		if (audioRenderer.Rendering) // If already rendering, stop and render
 		{
-			string path = Application.persistentDataPath + "/Renders";
+			string path = Global.RENDER_PATH;
 			
 			if (!System.IO.Directory.Exists(path))
 			{

@@ -11,7 +11,7 @@ public class Global
 	public static string SD_CARD_PATH = "/mnt/sdcard/Granular/";
 	public static string SOUND_PATH = string.Empty;
 	/// <summary>
-	/// Same folder that ToggleRender writes renders into; the two strings must stay in step.
+	/// The folder that ToggleRender writes renders into.
 	/// </summary>
 	public static string RENDER_PATH = Application.persistentDataPath + "/Renders";
 	public static string FILENAME = string.Empty;

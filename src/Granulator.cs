@@ -242,9 +242,9 @@ public class Granulator : MonoBehaviour
 	{
 		// One full sine cycle over 44100 entries.
 		sineBuffer = new float[44100];
-		float radiansPerEntry = 2 * (float)Math.PI / 44100f;
+		float radiansPerEntry = 2 * (float)Math.PI / sineBuffer.Length;
 
-		for(int i = 0; i < 44100; i++)
+		for(int i = 0; i < sineBuffer.Length; i++)
 		{
 			sineBuffer[i] = Mathf.Sin(i * radiansPerEntry);
 		}

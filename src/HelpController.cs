@@ -22,8 +22,7 @@ public class HelpController : MonoBehaviour {
 		helpString += Application.persistentDataPath + "\n";
 		helpString += Global.SD_CARD_PATH + "\n";
 
-		// Must match Global.RENDER_PATH, where GameController saves.
-		helpString += "\n<b>Output</b>\n" + Application.persistentDataPath + "/Renders\n";
+		helpString += "\n<b>Output</b>\n" + Global.RENDER_PATH + "\n";
 
 		HelpText.text = helpString;
 	}

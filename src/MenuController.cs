@@ -79,7 +79,7 @@ public class MenuController : MonoBehaviour
 				// Only mentions the SD folder when SOUND_PATH fell back elsewhere.
 				if (!Global.SOUND_PATH.Contains ("sdcard"))
 				{
-					lblPath.text += "\n or in /mnt/sdcard/Granular/";
+					lblPath.text += "\n or in " + Global.SD_CARD_PATH;
 				}
 			}
 		}
